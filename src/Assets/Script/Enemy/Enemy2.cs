@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//土夯
+public class Enemy2 : Enemy
+{
+    
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+//范围爆炸------------------------------
+public class skill_boom : skill_obj {
+    public GameObject Instantiate_obj;
+    /*skill_description函数描述技能*/
+    public override string skill_description()  //描述技能
+    {
+        return "火焰阵卷轴，作用距离1，放置火焰法阵，敌人触及生效,击杀敌人不留痕迹";
+    }
+    public override bool skill_times_add()
+    {
+        if(UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[3]))
+        {
+            playerMove.instan.get_thing();
+            UiManager.UiManager_instance.show_game_note("火焰阵卷轴+1");
+            times++;
+            return true;
+        }
+        UiManager.UiManager_instance.show_game_note("背包满！");
+        return false;
+    }
+    public override void skill_release(Vector2 position, int face,Vector3 player_position)
+    {  //技能释放
+        times--;
+        playerMove.instan.audio.clip = clip;
+        playerMove.instan.audio.Play();
+        UiManager.UiManager_instance.show_game_note("放置火焰阵卷轴！");
+        GameObject thing_obj=UnityEngine.Object.Instantiate(Instantiate_obj,position,Quaternion.Euler(new Vector3(0,0,0)));
+        thing_obj.transform.parent = SKILL_manager.skill_instance.manager_skill_obj;
+        
+      
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface Dynamic_env
+{
+    bool is_Action();
+    bool action();
+    void init();
+}

@@ -26,3 +26,61 @@ static class Play
         return Engine.Render();
     }
 }
+
+static class Screen
+{
+    /// <summary>The screen cell of a world position, as the rulers show it.</summary>
+    public static (int column, int row) Cell(Vector3 world)
+    {
+        Vector3 centre = Camera.main.transform.position;
+        return (Engine.Columns / 2 + (int)System.Math.Round((world.x - centre.x) / Engine.CellWidth),
+                Engine.Rows / 2 + (int)System.Math.Round(-(world.y - centre.y) / Engine.CellHeight));
+    }
+
+    public static string Click(Vector3 world)
+    {
+        var (column, row) = Cell(world);
+        return "click " + column + " " + row;
+    }
+}
+
+static class Arrange
+{
+    public static GameManage Game { get { return GameManage.instance; } }
+    public static playerMove Player { get { return playerMove.instan; } }
+    public static map Cave { get { return map.map_instance; } }
+
+    /// <summary>A click on the player's neighbour in that direction (0 left, then clockwise).</summary>
+    public static string Step(int face)
+    {
+        return Screen.Click(Player.transform.position + Cave.facepoint(face));
+    }
+
+    /// <summary>What stands on a cell, by the names of the things there.</summary>
+    public static string[] On(Vector3 position)
+    {
+        var hits = Physics2D.LinecastAll(position, position + new Vector3(0.1f, 0.1f, 0), ~0);
+        return System.Array.ConvertAll(hits, h => h.transform.gameObject.name);
+    }
+
+    /// <summary>A direction from the player whose neighbour is plain floor with nothing on it.</summary>
+    public static int FreeFace(int from = 0)
+    {
+        for (int k = 0; k < 6; k++)
+        {
+            int face = (from + k) % 6;
+            var on = On(Player.transform.position + Cave.facepoint(face));
+            if (on.Length == 1 && on[0] == "floor") return face;
+        }
+        return -1;
+    }
+
+    /// <summary>Moves a unit (enemy, corpse) onto the player's neighbour in that direction.</summary>
+    public static void Beside<T>(T unit, int face) where T : movObj
+    {
+        int id = Cave.get_map_id_by_face(Player.map_id, face);
+        Cave.update_map_id_by_move(unit.map_id, id);
+        unit.map_id = id;
+        unit.transform.position = Cave.get_position_by_id(id);
+    }
+}

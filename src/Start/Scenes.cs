@@ -132,7 +132,7 @@ public static class Scenes
         grass.AddComponent<brush_stealth>().blockinglayer = Mask(Unit);
         var fire = Prefab("fire", "wall", Hazard, "^", Tile, trigger: true);
         var burning = fire.AddComponent<fire_die>();
-        burning.Eye_obj = Prefab("fire_warn", "Untagged", 0, "!", Mark, collider: false);
+        burning.Eye_obj = Prefab("fire_warn", "Untagged", 0, "!", Target, collider: false);   // over the player it warns
         burning.blockinglayer = Mask(Unit);
         var ice = Prefab("ice", "floor", Floor, "=", Tile, trigger: true);
         var smooth = ice.AddComponent<ice_smooth>();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -82,5 +83,15 @@ static class Arrange
         Cave.update_map_id_by_move(unit.map_id, id);
         unit.map_id = id;
         unit.transform.position = Cave.get_position_by_id(id);
+    }
+}
+
+static class Cells
+{
+    /// <summary>Every cell of the cave whose things include one named so.</summary>
+    public static int[] With(string name)
+    {
+        return System.Linq.Enumerable.Range(0, 256)
+            .Where(id => System.Linq.Enumerable.Contains(Arrange.On(Arrange.Cave.get_position_by_id(id)), name)).ToArray();
     }
 }

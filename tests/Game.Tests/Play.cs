@@ -84,6 +84,58 @@ static class Arrange
         unit.map_id = id;
         unit.transform.position = Cave.get_position_by_id(id);
     }
+
+    public static void NoEnemies()
+    {
+        foreach (var enemy in Arrange.Game.Enemy_list)
+        {
+            Arrange.Cave.update_map_id_by_die(enemy.map_id);
+            Object.Destroy(enemy.gameObject);
+        }
+        Arrange.Game.Enemy_list.Clear();
+    }
+
+    public static void Teleport(int id)
+    {
+        Arrange.Cave.update_map_id_by_move(Arrange.Player.map_id, id);
+        Arrange.Player.map_id = id;
+        Arrange.Player.transform.position = Arrange.Cave.get_position_by_id(id);
+        Camera.main.transform.position = Arrange.Player.transform.position + new Vector3(0, 0, -10);
+    }
+
+    /// <summary>An enemy of that prefab on a cell, started and looking that way.</summary>
+    public static Enemy Place(int prefab, int id, int face)
+    {
+        var enemy = Object.Instantiate(Arrange.Cave.enemy_obj[prefab], Arrange.Cave.get_position_by_id(id), Quaternion.identity).GetComponent<Enemy>();
+        enemy.init(id);
+        Arrange.Cave.update_map_id_by_move(id, id);
+        Engine.Step();
+        enemy.face_list = new[] { face, face, face };
+        enemy.eye();
+        return enemy;
+    }
+
+    /// <summary>Three cells in a line (a, b, c, each the next one's neighbour that way) for which the test holds.</summary>
+    public static (int a, int b, int c, int face) Line(System.Func<int, int, int, bool> fits)
+    {
+        for (int b = 17; b < 239; b++)
+            for (int face = 0; face < 6; face++)
+            {
+                int a = Arrange.Cave.get_map_id_by_face(b, (face + 3) % 6), c = Arrange.Cave.get_map_id_by_face(b, face);
+                if (a > 0 && c > 0 && c < 256 && fits(a, b, c)) return (a, b, c, face);
+            }
+        throw new System.InvalidOperationException("no such cells");
+    }
+
+    public static bool Floor(int id) { return Arrange.Cave.wOf[id] == 2 && Arrange.On(Arrange.Cave.get_position_by_id(id))is { Length: 1 } on && on[0].StartsWith("floor"); }
+
+    public static void SecondSet()
+    {
+        PlayerPrefs.SetInt("lever_save", 4);
+        for (int i = 1; i <= 4; i++) PlayerPrefs.SetInt("space" + i + "_save", -1);
+        Play.Start(keepSave: true);
+        Play.Do("press continue");
+    }
 }
 
 static class Cells

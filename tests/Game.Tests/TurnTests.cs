@@ -4,24 +4,6 @@ using Xunit;
 
 public class TurnTests
 {
-    static void NoEnemies()
-    {
-        foreach (var enemy in Arrange.Game.Enemy_list)
-        {
-            Arrange.Cave.update_map_id_by_die(enemy.map_id);
-            Object.Destroy(enemy.gameObject);
-        }
-        Arrange.Game.Enemy_list.Clear();
-    }
-
-    static void Teleport(int id)
-    {
-        Arrange.Cave.update_map_id_by_move(Arrange.Player.map_id, id);
-        Arrange.Player.map_id = id;
-        Arrange.Player.transform.position = Arrange.Cave.get_position_by_id(id);
-        Camera.main.transform.position = Arrange.Player.transform.position + new Vector3(0, 0, -10);
-    }
-
     [Fact]
     public void EnemiesThatSeeThePlayerAlertTheOthersCloseInAndKill()
     {
@@ -87,7 +69,7 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
+        Arrange.NoEnemies();
         Arrange.Player.poisoning(3);
         string screen = Play.Do("press skip");
         Assert.Equal(6, Arrange.Player.power);
@@ -108,7 +90,7 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
+        Arrange.NoEnemies();
         Arrange.Player.stealth(3);
         Arrange.Player.unrivalled(3);
         string screen = Play.Do("press skip");
@@ -126,7 +108,7 @@ public class TurnTests
         Play.Start();
         Play.Do("press begin");
         int grass = Cells.With("grass").First(id => Arrange.Cave.is_road(Arrange.Cave.get_map_id_by_face(id, 3)));
-        Teleport(Arrange.Cave.get_map_id_by_face(grass, 3));
+        Arrange.Teleport(Arrange.Cave.get_map_id_by_face(grass, 3));
         Engine.Click(Screen.Cell(Arrange.Cave.get_position_by_id(grass)).column, Screen.Cell(Arrange.Cave.get_position_by_id(grass)).row);
         while (!Arrange.Game.enemy_is_action) Engine.Step();
         // the enemies' turn: no linecast finds the player
@@ -148,53 +130,19 @@ public class TurnTests
         Assert.All(monitors, m => Assert.Equal(1, m.Face));
         // the player on a floor cell that a monitor looks at next
         var monitor = monitors.First(m => Arrange.Cave.is_road(Arrange.Cave.get_map_id_by_face(m.map_id, 1)));
-        Teleport(Arrange.Cave.get_map_id_by_face(monitor.map_id, 1));
+        Arrange.Teleport(Arrange.Cave.get_map_id_by_face(monitor.map_id, 1));
         Play.Do("press skip");
         Assert.True(monitor.danger || monitor.warn);
         Assert.True(Arrange.Game.Enemy_list.Where(e => e.time_stun <= 0).All(e => e.danger));
     }
 
-    /// <summary>An enemy of that prefab on a cell, started and looking that way.</summary>
-    static Enemy Place(int prefab, int id, int face)
-    {
-        var enemy = Object.Instantiate(Arrange.Cave.enemy_obj[prefab], Arrange.Cave.get_position_by_id(id), Quaternion.identity).GetComponent<Enemy>();
-        enemy.init(id);
-        Arrange.Cave.update_map_id_by_move(id, id);
-        Engine.Step();
-        enemy.face_list = new[] { face, face, face };
-        enemy.eye();
-        return enemy;
-    }
-
-    /// <summary>Three cells in a line (a, b, c, each the next one's neighbour that way) for which the test holds.</summary>
-    static (int a, int b, int c, int face) Line(System.Func<int, int, int, bool> fits)
-    {
-        for (int b = 17; b < 239; b++)
-            for (int face = 0; face < 6; face++)
-            {
-                int a = Arrange.Cave.get_map_id_by_face(b, (face + 3) % 6), c = Arrange.Cave.get_map_id_by_face(b, face);
-                if (a > 0 && c > 0 && c < 256 && fits(a, b, c)) return (a, b, c, face);
-            }
-        throw new System.InvalidOperationException("no such cells");
-    }
-
-    static bool Floor(int id) { return Arrange.Cave.wOf[id] == 2 && Arrange.On(Arrange.Cave.get_position_by_id(id))is { Length: 1 } on && on[0].StartsWith("floor"); }
-
-    static void SecondSet()
-    {
-        PlayerPrefs.SetInt("lever_save", 4);
-        for (int i = 1; i <= 4; i++) PlayerPrefs.SetInt("space" + i + "_save", -1);
-        Play.Start(keepSave: true);
-        Play.Do("press continue");
-    }
-
     [Fact]
     public void FireMarksThePlayerBesideItThenBurnsItIfStillThere()
     {
-        SecondSet();
-        var line = Line((a, b, c) => Floor(a) && Cells.With("fire").Contains(b));
-        Teleport(line.a);
-        NoEnemies();
+        Arrange.SecondSet();
+        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Cells.With("fire").Contains(b));
+        Arrange.Teleport(line.a);
+        Arrange.NoEnemies();
         bool warned = false;
         for (int turn = 0; turn < 60 && !warned; turn++) warned = Play.Do("press skip").Contains("!");
         Assert.True(warned);
@@ -206,10 +154,10 @@ public class TurnTests
     [Fact]
     public void IceSlidesWhatStepsOnItOneMoreCell()
     {
-        SecondSet();
-        NoEnemies();
-        var line = Line((a, b, c) => Floor(a) && Cells.With("ice").Contains(b) && Floor(c));
-        Teleport(line.a);
+        Arrange.SecondSet();
+        Arrange.NoEnemies();
+        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Cells.With("ice").Contains(b) && Arrange.Floor(c));
+        Arrange.Teleport(line.a);
         Play.Do(Arrange.Step(line.face));
         Assert.Equal(line.c, Arrange.Player.map_id);
         Assert.Equal(Arrange.Cave.get_position_by_id(line.c), Arrange.Player.transform.position);
@@ -221,10 +169,10 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
-        var line = Line((a, b, c) => Floor(a) && Floor(b) && Cells.With("water").Contains(c));
-        Teleport(line.a);
-        var enemy = Place(0, line.b, (line.face + 3) % 6);
+        Arrange.NoEnemies();
+        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Cells.With("water").Contains(c));
+        Arrange.Teleport(line.a);
+        var enemy = Arrange.Place(0, line.b, (line.face + 3) % 6);
         enemy.stun();
         Play.Do("press push", Screen.Click(enemy.transform.position));
         Assert.True(enemy == null);                        // gone
@@ -237,9 +185,9 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
+        Arrange.NoEnemies();
         int face = Arrange.FreeFace();
-        var water = Place(4, Arrange.Cave.get_map_id_by_face(Arrange.Player.map_id, face), (face + 3) % 6);
+        var water = Arrange.Place(4, Arrange.Cave.get_map_id_by_face(Arrange.Player.map_id, face), (face + 3) % 6);
         Assert.True(water.is_attack);
         Play.Do("press skip");
         Assert.Equal(2, Arrange.Player.poisoning_turn);    // poisoned for 3 turns, the first already spent
@@ -248,9 +196,9 @@ public class TurnTests
 
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
+        Arrange.NoEnemies();
         face = Arrange.FreeFace();
-        Place(3, Arrange.Cave.get_map_id_by_face(Arrange.Player.map_id, face), (face + 3) % 6);
+        Arrange.Place(3, Arrange.Cave.get_map_id_by_face(Arrange.Player.map_id, face), (face + 3) % 6);
         Play.Do("press skip");
         Assert.True(Arrange.Game.Stop);
     }
@@ -260,7 +208,7 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
+        Arrange.NoEnemies();
         float start = Camera.main.transform.position.x;
         for (int i = 0; i < 4; i++) Play.Do(Arrange.Step(Arrange.FreeFace(3)));
         Assert.True(Camera.main.transform.position.x > start + 0.5f);
@@ -299,8 +247,8 @@ public class TurnTests
     {
         Play.Start();
         Play.Do("press begin");
-        NoEnemies();
-        Teleport(Line((a, b, c) => Floor(b)).b);
+        Arrange.NoEnemies();
+        Arrange.Teleport(Arrange.Line((a, b, c) => Arrange.Floor(b)).b);
         for (int face = 0; face < 6; face++)
         {
             Play.Do(Arrange.Step(face));

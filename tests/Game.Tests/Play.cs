@@ -21,6 +21,18 @@ static class Play
         Engine.RunUntilIdle();
     }
 
+    /// <summary>As a new run of the program would: the scene built anew, the saves read from their file.</summary>
+    public static void Restart()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + System.Guid.NewGuid() + ".txt");
+        File.Copy(Engine.PrefsFile, file);
+        Engine.PrefsFile = file;
+        Engine.QuitRequested = false;
+        Scenes.AddAll();
+        Engine.LoadScene("main");
+        Engine.RunUntilIdle();
+    }
+
     public static string Do(params string[] commands)
     {
         foreach (var command in commands) Program.Command(command);

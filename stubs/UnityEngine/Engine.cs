@@ -341,8 +341,7 @@ namespace UnityEngine
                 sb.Append('\n');
                 for (int r = 0; r < Rows; r++)
                 {
-                    sb.Append(r.ToString().PadLeft(2)).Append(' ');
-                    var line = new StringBuilder();
+                    var line = new StringBuilder(r.ToString().PadLeft(2)).Append(' ');
                     for (int c = 0; c < Columns; c++) line.Append(grid[r, c]);
                     sb.Append(line.ToString().TrimEnd()).Append('\n');
                 }

@@ -50,7 +50,6 @@ namespace UnityEngine
         string objectTag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;

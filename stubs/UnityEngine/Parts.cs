@@ -25,8 +25,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        internal AudioClip played;
-        public void Play() { played = clip; }
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -93,10 +92,9 @@ namespace UnityEngine
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
         static string Unescape(string s) { return s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\"); }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue)
+        public static int GetInt(string key)
         {
-            return Values().TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : defaultValue;
+            return Values().TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : 0;
         }
         public static void SetInt(string key, int value) { Values()[key] = value.ToString(); Save(); }
         public static string GetString(string key, string defaultValue)

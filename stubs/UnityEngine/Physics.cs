@@ -39,9 +39,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Transform transform;
-        public Collider2D collider;
-        public Vector2 point;
-        public float distance;
     }
 
     public static class Physics2D
@@ -73,10 +70,7 @@ namespace UnityEngine
                     t = (-b - (float)System.Math.Sqrt(disc)) / len2;
                     if (t < 0f || t > 1f) continue;
                 }
-                found.Add(new KeyValuePair<float, RaycastHit2D>(t, new RaycastHit2D
-                {
-                    transform = c.transform, collider = c, point = start + d * t, distance = t * (float)System.Math.Sqrt(len2)
-                }));
+                found.Add(new KeyValuePair<float, RaycastHit2D>(t, new RaycastHit2D { transform = c.transform }));
             }
             // a stable order: scene order among equal distances
             var result = found.OrderBy(h => h.Key).Select(h => h.Value).ToArray();

@@ -11,8 +11,8 @@ public static class Scenes
 {
     // layers
     public const int Wall = 8, Floor = 9, Unit = 10, Item = 11, Exit = 12, Hazard = 13;
-    // sorting orders: tiles, things on the floor, view marks, units, projectiles, skill targets
-    const int Tile = 0, Thing = 1, Mark = 2, Body = 3, Shot = 4, Target = 5;
+    // sorting orders: tiles, view marks, things on the floor, units, projectiles, skill targets
+    const int Tile = 0, Mark = 1, Thing = 2, Body = 3, Shot = 4, Target = 5;
 
     static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 
@@ -37,7 +37,7 @@ public static class Scenes
         return sprite;
     }
 
-    static GameObject Body_of(GameObject g, string tag, int layer, string sprite, int order, bool trigger, bool collider = true)
+    static GameObject Dress(GameObject g, string tag, int layer, string sprite, int order, bool trigger, bool collider = true)
     {
         g.tag = tag;
         g.layer = layer;
@@ -58,7 +58,7 @@ public static class Scenes
 
     static GameObject Prefab(string name, string tag, int layer, string sprite, int order, bool trigger = false, bool collider = true)
     {
-        return Body_of(Engine.Prefab(name), tag, layer, sprite, order, trigger, collider);
+        return Dress(Engine.Prefab(name), tag, layer, sprite, order, trigger, collider);
     }
 
     static GameObject Mover(GameObject g)
@@ -186,7 +186,7 @@ public static class Scenes
         cave.resource_obj = items;
 
         // the player, its skills and the target mark
-        var player = Mover(Body_of(new GameObject("player"), "Player", Unit, "P", Body, trigger: true));
+        var player = Mover(Dress(new GameObject("player"), "Player", Unit, "P", Body, trigger: true));
         player.AddComponent<AudioSource>();
         var move = player.AddComponent<playerMove>();
         move.blockinglayer = blocking;

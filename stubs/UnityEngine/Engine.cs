@@ -50,7 +50,7 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException("no scene " + name);
-            foreach (var g in Objects.ToArray()) if (!g.asset) Remove(g);
+            foreach (var g in Objects.ToArray()) Remove(g);
             routines.Clear(); Doomed.Clear(); Moves.Clear(); touching.Clear(); Typed.Clear();
             GuiPress = null; nextScene = null; shownGui = new List<string>();
             Building = true;
@@ -250,9 +250,8 @@ namespace UnityEngine
         internal static IEnumerable<Collider2D> Colliders()
         {
             foreach (var g in Objects)
-                if (g.Live && !g.Dying)
-                    foreach (var c in g.components)
-                        if (c is Collider2D col && col.InWorld) yield return col;
+                foreach (var c in g.components)
+                    if (c is Collider2D col && col.InWorld) yield return col;
         }
         static void PhysicsStep()
         {

@@ -26,7 +26,7 @@ public class SkillTests
     public void GunKillsAnEnemyTwoCellsAwayForOneEnergyAndRefusesWithNone()
     {
         Begin();
-        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Arrange.Floor(c));
+        var line = Arrange.FloorLine();
         Arrange.Teleport(line.a);
         var enemy = Arrange.Place(0, line.c, line.face);
         string screen = Play.Do("press fire");
@@ -67,10 +67,10 @@ public class SkillTests
     }
 
     [Fact]
-    public void PushMovesAStunnedEnemyOrACorpseAndRefusesWhenBlocked()
+    public void PushMovesAStunnedEnemyAndRefusesWhenBlocked()
     {
         Begin();
-        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Arrange.Floor(c));
+        var line = Arrange.FloorLine();
         Arrange.Teleport(line.a);
         var enemy = Arrange.Place(0, line.b, line.face);
         enemy.stun();
@@ -153,7 +153,7 @@ public class SkillTests
         foreach (int id in new[] { 3, 10, 11 })        // fire, death, stun
         {
             Begin();
-            var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Arrange.Floor(c));
+            var line = Arrange.FloorLine();
             Arrange.Teleport(line.a);
             UseFromBag(id, line.b);
             var enemy = Arrange.Place(0, line.c, line.face);   // looking away
@@ -209,7 +209,7 @@ public class SkillTests
     public void FuryKillsTheEnemyBesideAndFlyLandsTwoCellsAway()
     {
         Begin();
-        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Arrange.Floor(c));
+        var line = Arrange.FloorLine();
         Arrange.Teleport(line.a);
         var enemy = Arrange.Place(0, line.b, line.face);
         UseFromBag(7, line.b);
@@ -237,7 +237,7 @@ public class SkillTests
     public void EachSkillOffersItsDirections()
     {
         Begin();
-        var line = Arrange.Line((a, b, c) => Arrange.Floor(a) && Arrange.Floor(b) && Arrange.Floor(c));
+        var line = Arrange.FloorLine();
         Arrange.Teleport(line.a);
         var far = Arrange.Place(0, line.c, line.face);
         int[] Offered(int id) { Skill(id).attack_range(); return Enumerable.Range(0, 6).Where(f => Skill(id).face_select[f] != new Vector3(-1, -1, -1)).ToArray(); }

@@ -78,6 +78,12 @@ public class LevelTests
         Assert.Contains("unrivalled: unrivalled  unrivalled_turns: 3", screen);
         Assert.Equal(8, UiManager.UiManager_instance.space_skill_num[0]);
         Assert.NotEqual(-1, UiManager.UiManager_instance.space_skill_num[1]);
+
+        Arrange.NoEnemies();                                   // the restored fly scroll flies
+        var line = Arrange.FloorLine();
+        Arrange.Teleport(line.a);
+        Play.Do("press bag", "press slot1", Screen.Click(Arrange.Cave.get_position_by_id(line.c)));
+        Assert.Equal(line.c, Arrange.Player.map_id);
     }
 
     [Fact]

@@ -127,13 +127,13 @@ static class Arrange
         return enemy;
     }
 
-    /// <summary>Three cells in a line (a, b, c, each the next one's neighbour that way) for which the test holds.</summary>
     /// <summary>Three cells of plain floor in a line.</summary>
     public static (int a, int b, int c, int face) FloorLine()
     {
         return Line((a, b, c) => Floor(a) && Floor(b) && Floor(c));
     }
 
+    /// <summary>Three cells in a line (a, b, c, each the next one's neighbour that way) for which the test holds.</summary>
     public static (int a, int b, int c, int face) Line(System.Func<int, int, int, bool> fits)
     {
         for (int b = 17; b < 239; b++)

@@ -387,8 +387,8 @@ public class UiManager : MonoBehaviour {
                                     ,PlayerPrefs.GetInt("space3_save"),PlayerPrefs.GetInt("space4_save") };
         for (int i = 0; i < id.Length; i++)
         {
-            if (id[i] > -1)
-                box_spacing(SKILL_manager.skill_instance.skill_list[id[i]]);
+            if (id[i] > -1 && box_spacing(SKILL_manager.skill_instance.skill_list[id[i]]))
+                SKILL_manager.skill_instance.skill_list[id[i]].times++;
         }
     }
     /// <summary>

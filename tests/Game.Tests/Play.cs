@@ -13,12 +13,9 @@ static class Play
     {
         Engine.PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs.txt");
         if (!keepSave) File.Delete(Engine.PrefsFile);
-        Engine.QuitRequested = false;
         Engine.Errors.Clear();
         UnityEngine.Random.InitState(seed);
-        Scenes.AddAll();
-        Engine.LoadScene(scene);
-        Engine.RunUntilIdle();
+        Load(scene);
     }
 
     /// <summary>As a new run of the program would: the scene built anew, the saves read from their file.</summary>
@@ -27,9 +24,14 @@ static class Play
         string file = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + System.Guid.NewGuid() + ".txt");
         File.Copy(Engine.PrefsFile, file);
         Engine.PrefsFile = file;
+        Load("main");
+    }
+
+    static void Load(string scene)
+    {
         Engine.QuitRequested = false;
         Scenes.AddAll();
-        Engine.LoadScene("main");
+        Engine.LoadScene(scene);
         Engine.RunUntilIdle();
     }
 
@@ -161,7 +163,6 @@ static class Cells
     /// <summary>Every cell of the cave whose things include one named so.</summary>
     public static int[] With(string name)
     {
-        return System.Linq.Enumerable.Range(0, 256)
-            .Where(id => System.Linq.Enumerable.Contains(Arrange.On(Arrange.Cave.get_position_by_id(id)), name)).ToArray();
+        return Enumerable.Range(0, 256).Where(id => Arrange.On(Arrange.Cave.get_position_by_id(id)).Contains(name)).ToArray();
     }
 }

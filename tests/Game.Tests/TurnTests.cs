@@ -226,6 +226,7 @@ public class TurnTests
             Arrange.Cave.init_map_path_finding();
             Arrange.Cave.creat_map_path_finding(exit);
             Assert.NotEqual(-2, Arrange.Cave.get_path_finding_id(Arrange.Cave.get_a_position_for_player()));
+            Assert.Equal(Arrange.Cave.road.Count, Arrange.Cave.road.Distinct().Count());   // each cell once: no two enemies or boxes on one
         }
     }
 

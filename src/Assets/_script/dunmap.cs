@@ -506,12 +506,15 @@ public class map : MonoBehaviour
                     //防止地图死路
                     int pos = Random.Range(0, stack_wall.Count);
                     index = stack_wall[pos];
-                    wOf[index] = map_road;
-                    road.Add(index);
-                    if(index>4*map_W)
+                    if (wOf[index] == map_wall)//已是道路的格子不重复加入
                     {
-                        enemy_pool.Add(index);
+                        road.Add(index);
+                        if(index>4*map_W)
+                        {
+                            enemy_pool.Add(index);
+                        }
                     }
+                    wOf[index] = map_road;
                 }
                 else
                 {
@@ -546,7 +549,7 @@ public class map : MonoBehaviour
         manager_ememy = new GameObject("managerenemy").transform;
         for (int n1 = 0; n1 < n; n1++)
         {
-            if (road.Count <= 0)
+            if (enemy_pool.Count <= 0)
                 return;
             int pos = Random.Range(flag * 3, flag * 3 + 3);
 

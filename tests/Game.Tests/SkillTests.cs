@@ -225,12 +225,15 @@ public class SkillTests
     public void APickedBagSkillIsDroppedByGet()
     {
         Begin();
-        Skill(8).skill_times_add();
-        Play.Do("press bag", "press slot1");
-        string screen = Play.Do("press get");
-        Assert.Contains("丢下！", screen);
-        Assert.Contains("resource_fly", Arrange.On(Arrange.Player.transform.position));
-        Assert.Equal(-1, UiManager.UiManager_instance.space_skill_num[0]);
+        foreach (var (id, item) in new[] { (8, "resource_fly"), (10, "resource_die"), (11, "resource_stun") })
+        {
+            Skill(id).skill_times_add();
+            Play.Do("press bag", "press slot1");
+            string screen = Play.Do("press get");
+            Assert.Contains("丢下！", screen);
+            Assert.Contains(item, Arrange.On(Arrange.Player.transform.position));
+            Assert.Equal(-1, UiManager.UiManager_instance.space_skill_num[0]);
+        }
     }
 
     [Fact]

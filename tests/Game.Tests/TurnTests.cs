@@ -132,7 +132,7 @@ public class TurnTests
         var monitor = monitors.First(m => Arrange.Cave.is_road(Arrange.Cave.get_map_id_by_face(m.map_id, 1)));
         Arrange.Teleport(Arrange.Cave.get_map_id_by_face(monitor.map_id, 1));
         Play.Do("press skip");
-        Assert.True(monitor.danger || monitor.warn);
+        Assert.True(monitor.danger);
         Assert.True(Arrange.Game.Enemy_list.Where(e => e.time_stun <= 0).All(e => e.danger));
     }
 

@@ -150,9 +150,9 @@ public class eyeObj : MonoBehaviour
             {
                 if (hit.transform.tag == "Player")
                 {
-                    danger = true;
                     play_is_in_view = true;
                     to_warn_active();
+                    danger = true;
                     danger_position = eyeView[i].transform.position;
                     int id_temp = map.map_instance.get_map_id_by_face(map_id, MovePoint(danger_position, transform.position));
                     danger_map_id = id_temp;

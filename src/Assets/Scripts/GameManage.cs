@@ -192,6 +192,7 @@ public class GameManage : MonoBehaviour
         suc_flag = false;
         // 玩家回合
         playerturn = true;
+        playerturn_flag = true; // 玩家回合第一帧标志
         pause = false;
     }
     public void cotinue_Game()
@@ -225,6 +226,7 @@ public class GameManage : MonoBehaviour
         suc_flag = false;
         // 玩家回合
         playerturn = true;
+        playerturn_flag = true; // 玩家回合第一帧标志
         pause = false;
     }
 

@@ -50,6 +50,7 @@ public class playerMove :P_moveObj {      //角色类
         power = 7;
         power_img_update();
         stealth_turn = 0;
+        dis_stealth_fun();
         poisoning_turn = 0;
         unrivalled_turn = 0;
         thing_index = -1;

@@ -217,9 +217,11 @@ public static class Scenes
             Skill<skill_stealth>(player, 4, "stealth", 1, blocking), Skill<skill_dispoisoning>(player, 5, "antidote", 1, blocking),
             Skill<skill_unrivalled>(player, 6, "unrivalled", 1, blocking), Skill<skill_attack_fury>(player, 7, "fury", 1, Mask(Unit)),
             Skill<skill_fly>(player, 8, "fly", 2, Mask(Floor)), Skill<skill_power>(player, 9, "power", 1, blocking), die, stun };
-        // bag items: the skill of each item (skillList_id_down)
-        int[] itemSkills = { 9, 3, 4, 5, 6, 7, 8, 10, 11 };
-        for (int i = 0; i < items.Length; i++) skills.skill_list[itemSkills[i]].resource_obj = items[i];
+        // bag items: the skill of each item
+        skillList_id_down[] itemSkills = { skillList_id_down.white_bullet_down, skillList_id_down.boom_bullet_down, skillList_id_down.stealth_down,
+            skillList_id_down.dis_poisoning, skillList_id_down.unrivalled_down, skillList_id_down.attack_fury_down, skillList_id_down.fly_down,
+            skillList_id_down.die_down, skillList_id_down.stun_down };
+        for (int i = 0; i < items.Length; i++) skills.skill_list[(int)itemSkills[i]].resource_obj = items[i];
 
         // the camera and the point that bounds a click (screen pixels, some 4 cells right of the centre)
         var camera = new GameObject("camera") { tag = "MainCamera" };

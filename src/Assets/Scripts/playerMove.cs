@@ -191,7 +191,7 @@ public class playerMove :P_moveObj {      //角色类
 
 
 
-    public Vector2 get_pos_by_fcee_and_len(int face,int len) {     //视距辅助函数
+    public Vector2 get_pos_by_face_and_len(int face,int len) {     //视距辅助函数
         Vector3 dir = facepoint(face);
         Vector2 start_pos = transform.position;
         Vector2 end_pos = start_pos+new Vector2(dir.x, dir.y)*len;
@@ -330,7 +330,7 @@ public class playerMove :P_moveObj {      //角色类
     }
     public void state_return() {        //结束潜行
         polycoll.enabled = true;  //碰撞恢复
-        map.map_instance.dis_stealt1h(map_id);  //地图设置
+        map.map_instance.dis_stealth(map_id);  //地图设置
     }
     //#################检测身上有的所有状态
     public void turn_timer() {                   //回合计时器 用来检测角色身上的所有特殊状态

@@ -6,7 +6,7 @@ using Debug = UnityEngine.Debug;
 
 public class xmlSave: MonoBehaviour
 {
-    private string syory1 = "none";
+    private string story = "none";
     private string str_id = "1";
 
 
@@ -57,11 +57,11 @@ public class xmlSave: MonoBehaviour
     {
         GUILayout.Label("剧情:",GUILayout.Height(25));
         str_id = GUILayout.TextField(str_id, GUILayout.Height(25));
-        GUILayout.Label(syory1, GUILayout.Height(250));
+        GUILayout.Label(story, GUILayout.Height(250));
         if (GUILayout.Button("显示数据", GUILayout.Height(25)))
         {
-            syory1 = ReadXml("gamestory.xml",str_id);
-            Debug.Log(syory1);
+            story = ReadXml("gamestory.xml",str_id);
+            Debug.Log(story);
         }
     }
 }

@@ -395,7 +395,7 @@ public class map : MonoBehaviour
     {
         wOf[map_id] = map_road;
     }
-    public void dis_stealt1h(int map_id)
+    public void dis_stealth(int map_id)
     {
         wOf[map_id] = map_people;
     }

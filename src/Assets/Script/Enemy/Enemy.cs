@@ -171,7 +171,7 @@ public class Enemy : P_moveObj
 
             if (check_view())//产生眼睛视野
             {
-                ganger_active();
+                danger_active();
             }
         }
 
@@ -184,7 +184,7 @@ public class Enemy : P_moveObj
       
         if (check_view())
         {
-            ganger_active();
+            danger_active();
 
         }
         else
@@ -334,7 +334,7 @@ public class Enemy : P_moveObj
         return is_view_player;
     }
 
-    public void ganger_active()
+    public void danger_active()
     {
         view_W = warn_view_w;//视野宽度
         Eye_obj = Eye_obj_state[2];//视野颜色
@@ -384,7 +384,7 @@ public class Enemy : P_moveObj
         go_start = false;
         danger_position = position;
         danger_map_id = id;
-        ganger_active();
+        danger_active();
 
     }
     public void receive_warn()
@@ -405,7 +405,7 @@ public class Enemy : P_moveObj
         if (time_stun > 0) { return; }//眩晕无法动作
         if (check_view())
         {
-            ganger_active();
+            danger_active();
             EyeView(Face);
           
             Vector3 danger_position = facepoint(Face);
@@ -468,7 +468,7 @@ public class Enemy : P_moveObj
         if (time_stun > 0)
         {
             time_stun--;//眩晕时间-1
-            map.map_instance.dis_stealt1h(map_id);
+            map.map_instance.dis_stealth(map_id);
      
             if (time_stun <= 0)//宣布恢复动作  time_stun <= 0
             {
@@ -478,7 +478,7 @@ public class Enemy : P_moveObj
                 EyeView(Face);//产生眼睛特效
                 if (check_view())//产生眼睛视野
                 {
-                    ganger_active();
+                    danger_active();
                     EyeView(Face);
                 }//恢复后检测是否发现敌人
             }
@@ -488,7 +488,7 @@ public class Enemy : P_moveObj
         EyeView(Face);//产生眼睛特效
         if (check_view())//产生眼睛视野
         {
-            ganger_active();
+            danger_active();
             EyeView(Face);
         }//执行完
 
@@ -534,10 +534,10 @@ public class Enemy : P_moveObj
         if (enemy_anim != null) { enemy_anim.enabled = false; }
         Destroy_eyeView();
     }
-    public void set_die(bool d_falg)
+    public void set_die(bool d_flag)
     {
         is_die = true;
-        die_flag = d_falg;
+        die_flag = d_flag;
         Destroy(eyeviewPoint.gameObject);
         Enemy_sprite.sprite = null;
 

@@ -42,7 +42,7 @@ public class skill_attack_fury : skill_obj
         for (var i = 0; i <= 5; i++)
         {
             RaycastHit2D hit = playerMove.instan.get_gameobject_by_line(attack_len,blockinglayer_attack,i);//获得最近障碍物距离
-            Vector2 end_pos = playerMove.instan.get_pos_by_fcee_and_len(i, attack_len);  //获得终点位置
+            Vector2 end_pos = playerMove.instan.get_pos_by_face_and_len(i, attack_len);  //获得终点位置
             Vector3 back_pos = new Vector3(-1, -1, -1);
             if (hit.transform != null)
             {

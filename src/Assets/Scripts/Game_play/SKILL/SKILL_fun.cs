@@ -134,14 +134,14 @@ public class SKILL_fun : MonoBehaviour {
             SKILL_manager.skill_instance.out_thing();
             return;
         }
-        bool t_falg = false;
+        bool t_flag = false;
         switch (UiManager.UiManager_instance.thing_obj_tag)
         {
             case "resource_bullet":
                 {
                     if (SKILL_manager.skill_instance.skill_list[9].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -149,7 +149,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[3].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -165,13 +165,13 @@ public class SKILL_fun : MonoBehaviour {
                     }
                     else 
                     map.map_instance.resource_generate1(1, playerMove.instan.map_id);
-                    t_falg = true;
+                    t_flag = true;
                     break;
                 }
             case "resource_stealth":
                 {
                     if (SKILL_manager.skill_instance.skill_list[4].skill_times_add())
-                        t_falg = true;
+                        t_flag = true;
 
                     break;
                 }
@@ -179,7 +179,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[5].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -187,7 +187,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[6].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -195,7 +195,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[7].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -203,7 +203,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[8].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -211,7 +211,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[10].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }
                     break;
                 }
@@ -219,7 +219,7 @@ public class SKILL_fun : MonoBehaviour {
                 {
                     if (SKILL_manager.skill_instance.skill_list[11].skill_times_add())
                     {
-                        t_falg = true;
+                        t_flag = true;
                     }                    break;
                 }
             default:
@@ -227,7 +227,7 @@ public class SKILL_fun : MonoBehaviour {
                     break;
                 }
         }
-        if (t_falg)
+        if (t_flag)
         {
             Destroy(UiManager.UiManager_instance.thing_obj);
             playerMove.instan.check_thing();

@@ -32,7 +32,7 @@ public class skill_push : skill_obj
         for (int i = 0; i <= 5; i++)
         {
             RaycastHit2D tile = playerMove.instan.get_gameobject_by_line(attack_len, blockinglayer_attack, i);
-            Vector2 pos = playerMove.instan.get_pos_by_fcee_and_len(i, attack_len);
+            Vector2 pos = playerMove.instan.get_pos_by_face_and_len(i, attack_len);
             Vector3 pos_Select = new Vector3(-1, -1, -1);
             if (tile.transform!=null)
             {

@@ -7,7 +7,7 @@ public class magic_fire : Trigger_die_enemy
     // Use this for initialization
     void Start()
     {
-        anim = base.gameObject.GetComponent<Animator>();
+        anim = gameObject.GetComponent<Animator>();
         anim.SetBool("fire", false);
     }
 

@@ -206,7 +206,7 @@ public class map : MonoBehaviour
             int pos = Random.Range(0, road.Count);
             int num = road[pos];
             road.RemoveAt(pos);
-            GameObject resourse_ins = (GameObject)Instantiate(re, gridposittion[num], transform.rotation);
+            GameObject resourse_ins = Instantiate(re, gridposittion[num], transform.rotation);
             resourse_ins.transform.parent = manager_resource;
 
         }
@@ -222,7 +222,7 @@ public class map : MonoBehaviour
             {
                 int num = Random.Range(0, resource_obj.Length);
                 GameObject re = resource_obj[num];
-                GameObject resourse_ins = (GameObject)Instantiate(re, gridposittion[pos], transform.rotation);
+                GameObject resourse_ins = Instantiate(re, gridposittion[pos], transform.rotation);
                 resourse_ins.transform.parent = manager_resource;
 
             }
@@ -439,16 +439,16 @@ public class map : MonoBehaviour
 
             }
 
-            GameObject obj = (GameObject)Instantiate(post, gridposittion[i], transform.rotation);
+            GameObject obj = Instantiate(post, gridposittion[i], transform.rotation);
             obj.transform.parent = managergobj;
         }
         Vector3 pos = get_a_position_for_exit();
-        GameObject exit_ins = (GameObject)Instantiate(exit[flag], pos, transform.rotation);
+        GameObject exit_ins = Instantiate(exit[flag], pos, transform.rotation);
         exit_ins.transform.parent = managergobj;
         wOf[index_exit] = map_exit;
         //生成玩家位置
         pos = player_position;
-        GameObject player_ins = (GameObject)Instantiate(entrance[flag], pos, transform.rotation);
+        GameObject player_ins = Instantiate(entrance[flag], pos, transform.rotation);
         player_ins.transform.parent = managergobj;
     }
 
@@ -560,7 +560,7 @@ public class map : MonoBehaviour
             wOf[num] = map_people;
             enemy_pool.RemoveAt(pos);
 
-            GameObject enemy_ins = (GameObject)Instantiate(enemy, gridposittion[num], transform.rotation);
+            GameObject enemy_ins = Instantiate(enemy, gridposittion[num], transform.rotation);
             Enemy E = enemy_ins.GetComponent<Enemy>();
             E.init(num);
             enemy_ins.transform.parent = manager_ememy;
@@ -579,7 +579,7 @@ public class map : MonoBehaviour
             int num = wall_pool[pos];
             wall_pool.RemoveAt(pos);
 
-            GameObject eye_ins = (GameObject)Instantiate(post, gridposittion[num], transform.rotation);
+            GameObject eye_ins = Instantiate(post, gridposittion[num], transform.rotation);
             eyeObj eye = eye_ins.GetComponent<eyeObj>();
             eye.init(num);
             eye_ins.transform.parent = manager_action_thing;

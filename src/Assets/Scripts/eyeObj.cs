@@ -154,8 +154,7 @@ public class eyeObj : MonoBehaviour
                     to_warn_active();
                     danger = true;
                     danger_position = eyeView[i].transform.position;
-                    int id_temp = map.map_instance.get_map_id_by_face(map_id, MovePoint(danger_position, transform.position));
-                    danger_map_id = id_temp;
+                    danger_map_id = map.map_instance.get_map_id_by_face(map_id, MovePoint(danger_position, transform.position));
                     GameManage.instance.is_player_be_find = true;
                     GameManage.instance.plater_position = danger_position;
                     GameManage.instance.player_id = danger_map_id;

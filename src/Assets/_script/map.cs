@@ -136,8 +136,6 @@ public class map : MonoBehaviour
     }
     void mark_face(int map_id,int w)
     {
-        int map_w = map_W;
-        int map_h = map_w - 1;
         int listcount = map_path_finding.Length;
         mark_face_fun(map_id, 0, w, listcount);
         mark_face_fun(map_id, 1, w, listcount);
@@ -409,7 +407,6 @@ public class map : MonoBehaviour
         int n = wOf.Count;
         int wall_index = flag;
         GameObject a = floorbrick[wall_index];
-        wall_index = flag;
         GameObject b = wall_edge[wall_index];
         for (int i = 0; i < n; i++)
         {

@@ -408,7 +408,6 @@ public class Enemy : P_moveObj
             danger_active();
             EyeView(Face);
           
-            Vector3 danger_position = facepoint(Face);
             Destroy_eyeView();
         }
       

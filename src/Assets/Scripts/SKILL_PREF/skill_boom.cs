@@ -10,7 +10,7 @@ public class skill_boom : skill_obj {
     }
     public override bool skill_times_add()
     {
-        if(UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[3]))
+        if(UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[id]))
         {
             playerMove.instan.get_thing();
             UiManager.UiManager_instance.show_game_note("火焰阵卷轴+1");

@@ -13,7 +13,7 @@ public class skill_die : skill_obj
     }
     public override bool skill_times_add()
     {
-        if(UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[10]))
+        if(UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[id]))
         {
             playerMove.instan.get_thing();
             UiManager.UiManager_instance.show_game_note("死亡阵卷轴+1");

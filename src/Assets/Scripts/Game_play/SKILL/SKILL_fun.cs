@@ -139,7 +139,7 @@ public class SKILL_fun : MonoBehaviour {
         {
             case "resource_bullet":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[9].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.white_bullet_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -147,7 +147,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_boom":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[3].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.boom_bullet_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -170,14 +170,14 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_stealth":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[4].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.stealth_down].skill_times_add())
                         t_flag = true;
 
                     break;
                 }
             case "resource_dis_poisoning":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[5].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.dis_poisoning].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -185,7 +185,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_unrivalled":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[6].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.unrivalled_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -193,7 +193,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_attack_fury":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[7].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.attack_fury_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -201,7 +201,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_fly":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[8].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.fly_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -209,7 +209,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_die":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[10].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.die_down].skill_times_add())
                     {
                         t_flag = true;
                     }
@@ -217,7 +217,7 @@ public class SKILL_fun : MonoBehaviour {
                 }
             case "resource_stun":
                 {
-                    if (SKILL_manager.skill_instance.skill_list[11].skill_times_add())
+                    if (SKILL_manager.skill_instance.skill_list[(int)skillList_id_down.stun_down].skill_times_add())
                     {
                         t_flag = true;
                     }                    break;

@@ -9,7 +9,7 @@ public class skill_stun : skill_obj
     }
     public override bool skill_times_add()
     {
-        if (UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[11]))
+        if (UiManager.UiManager_instance.box_spacing(SKILL_manager.skill_instance.skill_list[id]))
         {
             playerMove.instan.get_thing();
             UiManager.UiManager_instance.show_game_note("眩晕阵卷轴+1");

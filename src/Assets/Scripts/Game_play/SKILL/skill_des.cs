@@ -11,7 +11,7 @@ public class skill_des : MonoBehaviour
     int des_index;
     private int page_max_num = 6;
     int max_page_num;
-    private bool button_falg=false;
+    private bool button_flag=false;
      void Start()
     {
         skill_des_note.SetActive(false);
@@ -29,7 +29,7 @@ public class skill_des : MonoBehaviour
             max_page_num = 0;
         }
         max_page_num += skill_num / page_max_num;
-        button_falg = false;
+        button_flag = false;
         skill_des_note.SetActive(true);
         show_des_page(des_index);
     }
@@ -39,19 +39,19 @@ public class skill_des : MonoBehaviour
     }
     public void note_pre()
     {
-        if (button_falg&&des_index>1)
+        if (button_flag&&des_index>1)
         {
             des_index--;
-            button_falg = false;
+            button_flag = false;
             show_des_page(des_index);
         }
     }
     public void note_next()
     {
-        if (button_falg && des_index<max_page_num)
+        if (button_flag && des_index<max_page_num)
         {
             des_index++;
-            button_falg = false;
+            button_flag = false;
             show_des_page(des_index);
         }
     }
@@ -75,6 +75,6 @@ public class skill_des : MonoBehaviour
                 note_des_clear(i);
             }
         }
-        button_falg = true;
+        button_flag = true;
     }
 }
